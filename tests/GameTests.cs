@@ -84,8 +84,9 @@ public class GameTests : IDisposable
     {
         Assert.Contains("scene: CharacterSelect", play("Start", "tap oneEndless"));
         Assert.True(Data.isLastPlayEndless());
-        play("Start", "tap onePlayer");
+        Assert.Contains("sound: Sounds/click", play("Start", "tap onePlayer"));
         Assert.False(Data.isLastPlayEndless());
+        Assert.DoesNotContain("music:", run("tap back"));
         Assert.Contains("ad: the exit ad shows", play("Start", "key escape"));
         Assert.Contains("scene: Options", play("Start", "tap options"));
     }
@@ -219,6 +220,9 @@ public class GameTests : IDisposable
         float x = player.transform.position.x;
         run("wait 1");
         Assert.True(player.transform.position.x > x + 3);
+        Camera cam = Camera.main;
+        Assert.Equal((player.transform.position.x + ai.transform.position.x) / 2, cam.transform.position.x, 3);
+        Assert.True(cam.orthographicSize >= 5);
         run("release");
         Assert.Equal(0, named("contoller").GetComponent<Image>().color.a);
         Assert.Equal("can't do: drag up", run("drag up").Trim());
@@ -276,6 +280,7 @@ public class GameTests : IDisposable
         Assert.Equal("nothing to hit", run("hit player.weaponAttack ai.head").Trim());
         run("wait 2");
         Assert.False(man);
+        Assert.DoesNotContain(man.gameObject, Camera.main.GetComponent<CameraResize>().manEntity);
     }
 
     [Fact]
@@ -317,6 +322,9 @@ public class GameTests : IDisposable
         Assert.Null(named("relive"));
         Assert.Null(named("btns"));
         Assert.Equal(100, player.HP);
+        Assert.Contains(player.gameObject, ai.players);
+        ai.HP = 1;
+        run("hit player.weaponAttack ai.head", "wait 1.5");
         Assert.Contains(player.gameObject, ai.players);
 
         player.HP = 10;
@@ -407,5 +415,10 @@ public class GameTests : IDisposable
         string said = run("hit player.bodyAttack ai.weaponBody", "hit ai.bodyAttack player.weaponBody", "hit player.head ai.head");
         Assert.Equal(4, said.Split('\n').Count(l => l == "sound: Sounds/collision34"));
         Assert.Contains("sound: Sounds/collision11", said);
+
+        float hp = ai.HP;
+        player.attackAvoid.Add("AI");
+        Assert.DoesNotContain("sound:", run("hit player.weaponAttack ai.head"));
+        Assert.Equal(hp, ai.HP);
     }
 }

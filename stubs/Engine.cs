@@ -56,7 +56,6 @@ namespace UnityEngine
                 AddComponent(t);
         }
 
-        public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool CompareTag(string t) => tag == t;
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -78,6 +78,5 @@ namespace UnityEngine
         static System.Random generator = new System.Random();
         public static void InitState(int seed) => generator = new System.Random(seed);
         public static int Range(int min, int max) => min < max ? generator.Next(min, max) : min;
-        public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
     }
 }

@@ -43,8 +43,8 @@ public class LevelSelectController : MonoBehaviour
         size.x = width;
         (levelPageParent as RectTransform).sizeDelta = size;
         // Opens on the page holding the level after the last unlocked one: unlocked 7 gives
-        // (7+1)/8 = page 1.
-        pageIndex = (OneLevelMode.getUnlockedLevel()+1) / levelsCountInPage;
+        // (7+1)/8 = page 1. With the last level unlocked, it stays on the last page.
+        pageIndex = System.Math.Min((OneLevelMode.getUnlockedLevel()+1) / levelsCountInPage, pageCount - 1);
 
     }
     void Start()

@@ -142,16 +142,17 @@ public class OneEndlessManGenManager : MonoBehaviour
         }
     }
 
-    private Vector3 genAIPos() {
+    private Vector3 genAIPos(int tries = 0) {
         Vector3 pos = Vector3.zero;
         // Random.Range with ints excludes the max, so x is -10 or 0 and y is -5 or 0, giving four
         // candidate points.
         pos.x = Random.Range(-1, 1) * 10;
         pos.y = Random.Range(-1, 1) * 5;
         foreach (GameObject go in allMan) {
-            // Retries until the point is at least 2 units from every man.
-            if (Vector3.Distance(pos, go.transform.position) < 2) {
-                return genAIPos();
+            // Retries until the point is at least 2 units from every man; as all four may be
+            // taken, the point of the 20th retry is kept.
+            if (Vector3.Distance(pos, go.transform.position) < 2 && tries < 20) {
+                return genAIPos(tries + 1);
             }
         }
         return pos;

@@ -31,15 +31,16 @@ public class VideoTimeLimit : MonoBehaviour
     }
 
     private IEnumerator countDown() {
-        // The ring drains from 1 to 0 relative to the start value; CountDownTime is decremented in
-        // place and never restored.
+        // The ring drains from 1 to 0 relative to the start value; the time left is counted in a
+        // copy, so each showing of the panel starts from the full CountDownTime.
         float baseTime = CountDownTime;
+        float time = baseTime;
         while (true)
         {
-            circle.fillAmount = CountDownTime / baseTime;
+            circle.fillAmount = time / baseTime;
             yield return 0;
-            CountDownTime -= Time.deltaTime;
-            if (CountDownTime < 0)
+            time -= Time.deltaTime;
+            if (time < 0)
             {
                 circle.fillAmount = 0;
                 yield return 0;

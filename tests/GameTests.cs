@@ -304,6 +304,17 @@ public class GameTests : IDisposable
         }
         Assert.Equal(2, Engine.liveObjects.Count(o => o.CompareTag("AI") && o.GetComponent<ManAI>().isAlive()));
         Assert.Equal(100, player.HP);
+
+        // Kills 19 and 20 within a second spawn two each; with the player on a spawn point, the
+        // last of the four finds no free point.
+        for (int kill = 8; kill <= 20; kill++)
+        {
+            foreach (ManAI man in Engine.liveObjects.SelectMany(o => o.GetComponents<ManAI>()).Where(m => m.isAlive()))
+                man.HP = 1;
+            player.transform.position = Vector3.zero;
+            run("hit player.weaponAttack ai.head", kill == 19 ? "wait 0" : "wait 1.5");
+        }
+        Assert.Equal(4, Engine.liveObjects.Count(o => o.CompareTag("AI") && o.GetComponent<ManAI>().isAlive()));
     }
 
     [Fact]
@@ -315,7 +326,7 @@ public class GameTests : IDisposable
         Assert.True(player.isDie);
         run("wait 1.5");
         Assert.Null(named("relive"));
-        run("wait 1");
+        run("wait 5");
         Assert.NotNull(named("relive"));
 
         Assert.Contains("ad: the reward video plays (relive)", run("tap onVideo"));
@@ -328,7 +339,9 @@ public class GameTests : IDisposable
         Assert.Contains(player.gameObject, ai.players);
 
         player.HP = 10;
-        run("hit ai.weaponAttack player.head", "wait 2.5", "tap onDismiss");
+        run("hit ai.weaponAttack player.head", "wait 6");
+        Assert.NotNull(named("relive"));
+        run("tap onDismiss");
         Assert.Null(named("relive"));
         Assert.NotNull(named("btns"));
     }

@@ -173,10 +173,10 @@ public class OneEndlessManGenManager : MonoBehaviour
 
         // HP grows by 4 per spawn from 10; AIGenCount 22 gives 98, and from 23 on (102) it is
         // capped at 100.
-        float ahp = 10 + AIGenCount * 4;
-        if (ahp > 100)
+        float ahp = Man.ENDLESS_HP_INIT + AIGenCount * Man.ENDLESS_HP_INCRESE;
+        if (ahp > Man.HPMax)
         {
-            ahp = 100; 
+            ahp = Man.HPMax; 
         }
         manAiComponent.HP = ahp;
         manAiComponent.HP_BASE = ahp;

@@ -91,7 +91,7 @@ public class OneLevelMode
         return Data.getStarNormal(level);
     }
 
-    public static void saveLevelStart(int level, int star)
+    public static void saveLevelStar(int level, int star)
     {
         Data.saveStarNormal(level, star);
     }

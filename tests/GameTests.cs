@@ -182,7 +182,7 @@ public class GameTests : IDisposable
         run("tap 2");
         Assert.Equal("LevelSelect", Engine.scene);
         Data.unlockLevel(7);
-        OneLevelMode.saveLevelStart(1, 2);
+        OneLevelMode.saveLevelStar(1, 2);
         play("LevelSelect");
         Assert.Equal(1, find<PageView>().currentPageIndex);
         Assert.Equal(2, Engine.liveObjects.Count(o => o.name.StartsWith("star") && o.GetComponent<Image>().overrideSprite.name == "UI/star"));
@@ -206,7 +206,7 @@ public class GameTests : IDisposable
         OneLevelMode.unlockLevel(4);
         OneLevelMode.unlockLevel(2);
         Assert.Equal(4, OneLevelMode.getUnlockedLevel());
-        OneLevelMode.saveLevelStart(4, 3);
+        OneLevelMode.saveLevelStar(4, 3);
         Assert.Equal(3, OneLevelMode.getLevelStar(4));
         Assert.Equal(0, OneLevelMode.getLevelStar(5));
     }

@@ -116,14 +116,14 @@ public abstract class Man : MonoBehaviour {
 
     }
 
-    public void playCollisionSound(FightCollider mine, FightCollider fightCollider2) {
+    public void playCollisionSound(FightCollider mine, FightCollider other) {
 
         // No sound when either fighter's avoid list holds the other fighter's tag.
-        if (attackAvoid.Contains(fightCollider2.owner.gameObject.tag) || fightCollider2.owner.attackAvoid.Contains(gameObject.tag)) {
+        if (attackAvoid.Contains(other.owner.gameObject.tag) || other.owner.attackAvoid.Contains(gameObject.tag)) {
             return;
         }
         
-        int index = SoundHelper.getSoundIndex(mine.tag, fightCollider2.tag);
+        int index = SoundHelper.getSoundIndex(mine.tag, other.tag);
 
         SoundManager.instance.playCollision(index);
 

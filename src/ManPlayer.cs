@@ -165,8 +165,8 @@ public class ManPlayer : Man {
             int index = 0;
             float angle = 180;
             for (int i = 0; i < weapons.Count; i++) {
-                Vector2 toWeaponX = weapons[i].anchor.position - gameObject.transform.position;
-                float thisAngle = Vector2.Angle(toWeaponX, dragDirection);
+                Vector2 toWeapon = weapons[i].anchor.position - gameObject.transform.position;
+                float thisAngle = Vector2.Angle(toWeapon, dragDirection);
                 if (thisAngle < angle) {
                     angle = thisAngle;
                     index = i;

@@ -39,12 +39,12 @@ public class OneEndlessManGenManager : MonoBehaviour
 
     private bool playerDie = false;
 
-    Material material1;
+    Material colorChangeMaterial;
 
     // Use this for initialization
     void Awake()
     {
-        material1 = Resources.Load<Material>("Material/ColorChange1");
+        colorChangeMaterial = Resources.Load<Material>("Material/ColorChange1");
         // The player must exist before the first AI, because genAI reads manPlayer's character and
         // adds it as the AI's target.
         genPlayer();
@@ -195,7 +195,7 @@ public class OneEndlessManGenManager : MonoBehaviour
         //与主角相同的角色换材质区分
         if (character.id == manPlayer.character.id)
         {
-            Man.changeMaterial(aiGo, material1);
+            Man.changeMaterial(aiGo, colorChangeMaterial);
         }
 
         // The camera resizes to keep every man in view.

@@ -149,17 +149,14 @@ public abstract class Man : MonoBehaviour {
         public static int getSoundIndex(string tag1, string tag2) {
             int t1 = tagIndex.IndexOf(tag1);
             int t2 = tagIndex.IndexOf(tag2);
-            int index = 0;
 
             if (t1 > t2) {
                 // Ordering makes the index symmetric: "body"(2) with "weaponAttack"(5) gives 25
                 // whichever side calls.
-                index = (t2 + 1) * 10 + (t1 + 1);
+                return (t2 + 1) * 10 + (t1 + 1);
             } else {
-                index = (t1 + 1) * 10 + (t2 + 1);
+                return (t1 + 1) * 10 + (t2 + 1);
             }
-
-            return index;
 
         }
 

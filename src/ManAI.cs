@@ -64,7 +64,7 @@ public class ManAI : Man {
     }
 
     private void OnDestroy() {
-        base.CancelInvoke();
+        CancelInvoke();
         EventService.Instance.GetEvent<MessageImp.DIE_MAN>().Unsubscribe(onManEntityDie);
     }
 
@@ -87,8 +87,7 @@ public class ManAI : Man {
     private float getAngleFactor(Vector2 dir) {
 
         float angle = Vector2.Angle(manRb.velocity, dir);
-        float factor = sensitivity * (float)Math.Sin((angle / 2) / 180 * Math.PI) * manRb.velocity.magnitude / 3 + 1;
-        return factor;
+        return sensitivity * (float)Math.Sin((angle / 2) / 180 * Math.PI) * manRb.velocity.magnitude / 3 + 1;
     }
 
     void FixedUpdate() {
